@@ -1,0 +1,7 @@
+namespace Pdf
+{
+    public class PdfVersionException : PdfException
+    {
+        public PdfVersionException(string message) : base (message) { }
+    }
+}
