@@ -1,0 +1,35 @@
+using System;
+using Pdf;
+
+namespace Pdf.Example
+{
+    /// <summary>
+    /// Prints each page's text of the PDF file named by the first
+    /// argument; a second argument names the DecodeOptions value (Default otherwise).
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            if (args.Length < 1)
+            {
+                Console.Error.WriteLine("usage: Example <file.pdf> [DecodeOptions]");
+                return 1;
+            }
+            DecodeOptions options = args.Length > 1
+                ? (DecodeOptions)Enum.Parse(typeof(DecodeOptions), args[1])
+                : DecodeOptions.Default;
+
+            using (PdfReader reader = new PdfReader(args[0]))
+            {
+                PdfPage[] pages = reader.GetPages();
+                for (int i = 0; i < pages.Length; i++)
+                {
+                    Console.WriteLine("--- page {0} ---", i + 1);
+                    Console.WriteLine(pages[i].Contents.ExtractText(options).RawText);
+                }
+            }
+            return 0;
+        }
+    }
+}
