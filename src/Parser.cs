@@ -122,9 +122,10 @@ namespace Pdf
                 if (maxCount != -1 && bytes.Count >= maxCount) return bytes.ToArray();
             }
 
-            if (n == -1) throw new EndOfStreamException();
+            // At the end of the data what was read is the token.
+            if (n == -1 && bytes.Count == 0) throw new EndOfStreamException();
 
-            this.Back();
+            if (n != -1) this.Back();
 
             return bytes.ToArray();
         }
@@ -573,7 +574,8 @@ namespace Pdf
             PdfName key;
             PdfObject value;
 
-            do
+            ReadWhiteSpaces();
+            while (Current(2) != ">>")
             {
                 ReadWhiteSpaces();
 
@@ -589,7 +591,6 @@ namespace Pdf
 
                 ReadWhiteSpaces();
             }
-            while (Current(2) != ">>");
 
             this.Forward(2);
 

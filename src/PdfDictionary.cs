@@ -27,7 +27,10 @@ namespace Pdf
 
 		public ICollection<PdfObject> Values { get { return entries.Values; } }
 
-		public PdfObject this[PdfName key] { get { return entries[key]; } set { entries[key] = value; } }
+		/// <summary>
+		/// A missing key reads as null.
+		/// </summary>
+		public PdfObject this[PdfName key] { get { PdfObject value; return entries.TryGetValue(key, out value) ? value : null; } set { entries[key] = value; } }
 
 		public void Add(KeyValuePair<PdfName, PdfObject> item) { entries.Add(item.Key, item.Value); }
 

@@ -361,7 +361,9 @@ namespace Pdf
         {
             // An indirect object or reference is looked up in the xref by number and generation.
             // Its direct value is parsed on first use and cached, so later calls return the same
-            // instance.
+            // instance. Null gives null.
+            if (obj == null)
+                return null;
             if(obj.GetType() == typeof(PdfIndirectObject))
             {
                 // the object is in the xref

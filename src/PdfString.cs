@@ -62,12 +62,12 @@ namespace Pdf
 		}
 
 		/// <summary>
-		/// Each int is cut to its low byte before decoding.
+		/// Each int is cut to its low byte, and each byte gives the char of that value.
 		/// </summary>
 		internal static string UtfDecode(List<int> raw) {
 			var data = new byte[raw.Count];
 			for (int i = 0; i < raw.Count; i++) { data[i] = (byte)raw[i]; }
-			return Encoding.UTF7.GetString(data);
+			return Encoding.Latin1.GetString(data);
 		}
 
 		internal PdfString(int[] rawBytes, bool hex) {
