@@ -4,7 +4,7 @@ using Pdf;
 namespace Pdf.Example
 {
     /// <summary>
-    /// Prints each page's text of the PDF file named by the first
+    /// Prints the version, the encryption and each page's text of the PDF file named by the first
     /// argument; a second argument names the DecodeOptions value (Default otherwise).
     /// </summary>
     public static class Program
@@ -22,6 +22,11 @@ namespace Pdf.Example
 
             using (PdfReader reader = new PdfReader(args[0]))
             {
+                Console.WriteLine("Version: {0}", reader.Version);
+                Console.WriteLine("Encrypted: {0}", reader.Trailer.IsEncrypted);
+                // The library does not decrypt, so an encrypted file's text cannot be read.
+                if (reader.Trailer.IsEncrypted)
+                    return 0;
                 PdfPage[] pages = reader.GetPages();
                 for (int i = 0; i < pages.Length; i++)
                 {

@@ -263,6 +263,16 @@ namespace Pdf
         }
         
         internal Stream Stream { get { return this.stm; } }
+
+        /// <summary>
+        /// The version read from the file header
+        /// </summary>
+        public PdfVersion Version { get { return this.version; } }
+
+        /// <summary>
+        /// The trailer, merged from every xref section
+        /// </summary>
+        public PdfTrailer Trailer { get { return this.trailer; } }
  
         /// <summary>
         /// read the file header and the startxref offset
