@@ -577,8 +577,6 @@ namespace Pdf
             ReadWhiteSpaces();
             while (Current(2) != ">>")
             {
-                ReadWhiteSpaces();
-
                 key = null;
                 if (!this.TryReadName(out key)) throw new PdfReaderException("invalid dict");
 
