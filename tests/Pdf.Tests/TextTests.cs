@@ -9,14 +9,19 @@ namespace Pdf.Tests
         private const string Helvetica = "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>";
 
         /// <summary>
-        /// The first page of a file whose page (object 3) uses font F1 (object 5) and shows the
-        /// content stream (object 4).
+        /// The page (object 3) of a file with the given page entries and more objects from 4 on.
         /// </summary>
-        private static PdfPage PageWith(string content, string font, params string[] more)
+        private static PdfPage Page(string pageEntries, params string[] more)
         {
-            string[] objects = TestPdf.OnePage(" /Resources << /Font << /F1 5 0 R >> >> /Contents 4 0 R")
-                .Concat(new[] { TestPdf.Stream(content, ""), font }).Concat(more).ToArray();
-            return new PdfReader(TestPdf.Build(objects)).GetPages()[0];
+            return new PdfReader(TestPdf.Build(TestPdf.OnePage(pageEntries).Concat(more).ToArray())).GetPages()[0];
+        }
+
+        /// <summary>
+        /// A page that uses font F1 (object 5) and shows the content stream (object 4).
+        /// </summary>
+        private static PdfPage PageWith(string content, string font)
+        {
+            return Page(" /Resources << /Font << /F1 5 0 R >> >> /Contents 4 0 R", TestPdf.Stream(content, ""), font);
         }
 
         private static string Text(PdfPage page, DecodeOptions options)
@@ -29,8 +34,7 @@ namespace Pdf.Tests
         [Fact]
         public void Contents_ArrayOfStreams_InflatesFlateDecode()
         {
-            PdfPage page = new PdfReader(TestPdf.Build(TestPdf.OnePage(" /Contents [4 0 R 5 0 R]")
-                .Concat(new[] { TestPdf.Stream("BT", ""), TestPdf.FlateStream("(zipped) Tj ET") }).ToArray())).GetPages()[0];
+            PdfPage page = Page(" /Contents [4 0 R 5 0 R]", TestPdf.Stream("BT", ""), TestPdf.FlateStream("(zipped) Tj ET"));
 
             PdfStream[] streams = page.Contents.Streams;
 
@@ -41,7 +45,7 @@ namespace Pdf.Tests
         [Fact]
         public void ExtractText_PageWithoutContentsOrResources_IsEmpty()
         {
-            PdfPage page = new PdfReader(TestPdf.Build(TestPdf.OnePage(""))).GetPages()[0];
+            PdfPage page = Page("");
 
             Assert.Empty(page.Contents.Streams);
             Assert.Equal("", Text(page, DecodeOptions.Default));
@@ -51,8 +55,7 @@ namespace Pdf.Tests
         [Fact]
         public void ExtractText_PageWithEmptyDictionary_IsRead()
         {
-            PdfPage page = new PdfReader(TestPdf.Build(TestPdf.OnePage(" /Group << >> /Contents 4 0 R /Resources <<>>")
-                .Concat(new[] { TestPdf.Stream("BT (x) Tj ET", "") }).ToArray())).GetPages()[0];
+            PdfPage page = Page(" /Group << >> /Contents 4 0 R /Resources <<>>", TestPdf.Stream("BT (x) Tj ET", ""));
 
             Assert.Equal(" ", Text(page, DecodeOptions.Default));
         }
@@ -64,15 +67,12 @@ namespace Pdf.Tests
         [Fact]
         public void ExtractText_DecodesThroughTheFontsEncoding()
         {
-            PdfPage page = new PdfReader(TestPdf.Build(
-                TestPdf.OnePage(" /Resources << /Font << /F1 5 0 R /F2 6 0 R /F3 7 0 R >> >> /Contents 4 0 R").Concat(new[]
-                {
-                    TestPdf.Stream("BT /F1 12 Tf (AB) Tj /F2 12 Tf <0110> Tj /F3 12 Tf <00C9> Tj ET", ""),
-                    "<< /Type /Font /Encoding << /Differences [65 /eacute /bullet] >> >>",
-                    "<< /Type /Font /ToUnicode 8 0 R >>",
-                    "<< /Type /Font /Subtype /Type0 /Encoding /Identity-H >>",
-                    TestPdf.Stream("1 beginbfchar\n<01> <0048>\nendbfchar\n1 beginbfrange\n<10> <12> <0041>\nendbfrange", ""),
-                }).ToArray())).GetPages()[0];
+            PdfPage page = Page(" /Resources << /Font << /F1 5 0 R /F2 6 0 R /F3 7 0 R >> >> /Contents 4 0 R",
+                TestPdf.Stream("BT /F1 12 Tf (AB) Tj /F2 12 Tf <0110> Tj /F3 12 Tf <00C9> Tj ET", ""),
+                "<< /Type /Font /Encoding << /Differences [65 /eacute /bullet] >> >>",
+                "<< /Type /Font /ToUnicode 8 0 R >>",
+                "<< /Type /Font /Subtype /Type0 /Encoding /Identity-H >>",
+                TestPdf.Stream("1 beginbfchar\n<01> <0048>\nendbfchar\n1 beginbfrange\n<10> <12> <0041>\nendbfrange", ""));
 
             ExtractedContent content = page.Contents.ExtractText(DecodeOptions.WinAnsiEncoding);
 
