@@ -32,7 +32,18 @@ namespace Pdf
             }
         }
 
+        // A value of two UTF-16 units, such as <00660069> for a ligature or a surrogate pair, gives
+        // both units, the high one first; a longer one is kept whole in longDestinations.
+        private string CodeToString(int code)
+        {
+            string whole;
+            if (longDestinations.TryGetValue(code, out whole)) return whole;
+            int unicode = cidToUnicode[code];
+            return (uint)unicode > 0xFFFF ? new string(new char[] { (char)(unicode >> 16), (char)unicode }) : ((char)unicode).ToString();
+        }
+
         private Dictionary<int, int> cidToUnicode = new Dictionary<int, int>();
+        private Dictionary<int, string> longDestinations = new Dictionary<int, string>();
 
         private CMap(bool toUnicode)
         {
@@ -71,31 +82,38 @@ namespace Pdf
                     string[] fields = null;
                     if (groupType != GroupType.None)
                     {
-                        fields = line.Split(new char[] { ' ', '\t', '>' }, StringSplitOptions.RemoveEmptyEntries);
+                        fields = line.Split(new char[] { ' ', '\t', '>', '[', ']' }, StringSplitOptions.RemoveEmptyEntries);
                         for (var i = 0; i < fields.Length; i++)
                         {
                             fields[i] = fields[i].TrimStart(new char[] { '<' }).TrimEnd(new char[] { '>' }).Trim();
                         }
                     }
 
-                    // line no more than 2 number  excep for range
+                    // line no more than 2 number  excep for range, whose destination may be an array
+                    // of one value for each code
                     switch (groupType)
                     {
                         case GroupType.Range:
                             {
-                                if (fields.Length != 3) throw new InvalidOperationException();
+                                if (fields.Length < 3) throw new InvalidOperationException();
                                 int fromChar = HexToInt(fields[0]);
                                 int toChar = HexToInt(fields[1]);
                                 int uniChar = toUnicode ? HexToInt(fields[2]) : int.Parse(fields[2]);
                                 for (var i = fromChar; i <= toChar; i++)
-                                    cidToUnicode[i] = uniChar++;
+                                    cidToUnicode[i] = fields.Length > 3 ? HexToInt(fields[2 + i - fromChar]) : uniChar++;
                             }
                             break;
 
                         case GroupType.Char:
                             {
                                 if (fields.Length != 2) throw new InvalidOperationException();
-                                cidToUnicode[HexToInt(fields[0])] = HexToInt(fields[1]);
+                                // more than two units, such as <00660066006C>, would overflow the int
+                                if (toUnicode && fields[1].Length > 8)
+                                {
+                                    longDestinations[HexToInt(fields[0])] = Encoding.BigEndianUnicode.GetString(Convert.FromHexString(fields[1]));
+                                    fields[1] = fields[1].Substring(0, 4);
+                                }
+                                cidToUnicode[HexToInt(fields[0])] = toUnicode ? HexToInt(fields[1]) : int.Parse(fields[1]);
                             }
                             break;
                     }
@@ -121,7 +139,7 @@ namespace Pdf
                 string charcode = string.Format("{0:X}", data[i]);
                 int intCharCode = HexToInt(charcode);
                 if (ToUnicode.ContainsKey(intCharCode))
-                    s += (char)ToUnicode[intCharCode];
+                    s += CodeToString(intCharCode);
                 else
                 {
                     s = s ?? "";
@@ -139,7 +157,7 @@ namespace Pdf
                     string charcode = string.Format("{0:X2}{1:X2}", data[i], data[i + 1]);
                     int intCharCode = HexToInt(charcode);
                     if (ToUnicode.ContainsKey(intCharCode))
-                        s += (char)ToUnicode[intCharCode];
+                        s += CodeToString(intCharCode);
                 }
             }
 
@@ -155,7 +173,7 @@ namespace Pdf
             {
                 int intCharCode = data[i];
                 if (ToUnicode.ContainsKey(intCharCode))
-                    s += (char)ToUnicode[intCharCode];
+                    s += CodeToString(intCharCode);
                 else
                 {
                     s = s ?? "";
@@ -173,7 +191,7 @@ namespace Pdf
                     string charcode = string.Format("{0:X2}{1:X2}", data[i], data[i + 1]);
                     int intCharCode = HexToInt(charcode);
                     if (ToUnicode.ContainsKey(intCharCode))
-                        s += (char)ToUnicode[intCharCode];
+                        s += CodeToString(intCharCode);
                 }
             }
 

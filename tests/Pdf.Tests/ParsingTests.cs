@@ -50,20 +50,22 @@ namespace Pdf.Tests
         [Fact]
         public void CMap_DecodesOneByteCodes_ThenTwoByteCodes()
         {
-            CMap map = new CMap("1 beginbfchar\n<01> <0048>\nendbfchar\n1 beginbfrange\n<10> <12> <0041>\nendbfrange\n"
-                + "1 beginbfchar\n<0102> <0049>\nendbfchar\n", true);
+            CMap map = new CMap("3 beginbfchar\n<01> <0048>\n<03> <00660069>\n<04> <00660066006C>\nendbfchar\n2 beginbfrange\n<10> <12> <0041>\n"
+                + "<20> <21> [<0058> <D835DC00>]\nendbfrange\n1 beginbfchar\n<0102> <0049>\nendbfchar\n", true);
 
             Assert.Equal(0x42, map.ToUnicode[0x11]);
             Assert.Equal("HA", map.Decode(new byte[] { 0x01, 0x10 }));
             Assert.Equal("I", map.Decode(new byte[] { 0x01, 0x02 }));
+            Assert.Equal("fifflX\U0001D400", map.Decode(new byte[] { 0x03, 0x04, 0x20, 0x21 }));
         }
 
         [Fact]
-        public void CMap_CidRange_TakesDecimalCids()
+        public void CMap_CidRangeAndChar_TakeDecimalCids()
         {
-            CMap map = new CMap(TestPdf.Bytes("1 begincidrange\n<20> <22> 100\nendcidrange\n"), false);
+            CMap map = new CMap(TestPdf.Bytes("1 begincidrange\n<20> <22> 100\nendcidrange\n1 begincidchar\n<30> 200\nendcidchar\n"), false);
 
             Assert.Equal(101, map.ToUnicode[0x21]);
+            Assert.Equal(200, map.ToUnicode[0x30]);
         }
 
         [Fact]
