@@ -607,7 +607,8 @@ namespace Pdf
                     if (!dict.ContainsKey(PdfName.Length))
                         throw new PdfReaderException("Error reading stream");
 
-                    n = this.reader.GetPdfObject(dict[PdfName.Length]) as PdfNumber;
+                    // Without a reader only a direct Length can be read.
+                    n = (this.reader != null ? this.reader.GetPdfObject(dict[PdfName.Length]) : dict[PdfName.Length]) as PdfNumber;
 
                     if (n == null) throw new PdfReaderException("Error reading stream. The stream length was not specified");
 
@@ -707,7 +708,7 @@ namespace Pdf
 
             this.ReadWhiteSpaces();
             var oGen = this.ReadNumber();
-            if (!oNum.IsPositiveIntegerOrZero) throw new PdfReaderException("invalid indirect object");
+            if (!oGen.IsPositiveIntegerOrZero) throw new PdfReaderException("invalid indirect object");
 
             this.ReadWhiteSpaces();
 

@@ -19,10 +19,9 @@ namespace Pdf
 		public PdfNumber(double d, bool isDouble) : this(d) { this.isDouble = isDouble; }
 
 		/// <summary>
-		/// Goes through the double constructor, so an int built this way still reports IsDouble
-		/// true.
+		/// An int built this way reports IsInteger true.
 		/// </summary>
-		public PdfNumber(int d) : this((double)d) { }
+		public PdfNumber(int d) : this((double)d, false) { }
 
 		public double DoubleValue { get { return nr; } set { nr = value; } }
 

@@ -62,11 +62,13 @@ namespace Pdf
 		}
 
 		/// <summary>
-		/// Each int is cut to its low byte, and each byte gives the char of that value.
+		/// Each int is cut to its low byte, and each byte gives the char of that value; bytes that
+		/// start with the byte order mark FE FF are read as UTF-16BE.
 		/// </summary>
 		internal static string UtfDecode(List<int> raw) {
 			var data = new byte[raw.Count];
 			for (int i = 0; i < raw.Count; i++) { data[i] = (byte)raw[i]; }
+			if (data.Length >= 2 && data[0] == 0xFE && data[1] == 0xFF) { return Encoding.BigEndianUnicode.GetString(data, 2, data.Length - 2); }
 			return Encoding.Latin1.GetString(data);
 		}
 

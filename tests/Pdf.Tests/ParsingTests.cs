@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using Xunit;
 
 namespace Pdf.Tests
@@ -24,7 +25,7 @@ namespace Pdf.Tests
         public void Parser_ReadsEveryKindOfObject()
         {
             Parser parser = new Parser(new MemoryStream(TestPdf.Bytes(
-                "<< /I 12 /R -.5 /N /Name /S (a\\(b\\)\\n\\101) /H <41 42> /T true /F false /Z null /A [1 0 R 2 []] /E <<>> >> 7 0 obj (x) endobj ")));
+                "<< /I 12 /R -.5 /N /Name /S (a\\(b\\)\\n\\101) /H <41 42> /U <FEFF00E9> /T true /F false /Z null /A [1 0 R 2 []] /E <<>> >> 7 0 obj (x) endobj ")));
 
             PdfDictionary dict = parser.ReadObject() as PdfDictionary;
 
@@ -33,6 +34,7 @@ namespace Pdf.Tests
             Assert.Equal(new PdfName("Name"), dict[new PdfName("N")]);
             Assert.Equal("a(b)\nA", (dict[new PdfName("S")] as PdfString).GetDecoded());
             Assert.Equal("AB", (dict[new PdfName("H")] as PdfString).GetDecoded());
+            Assert.Equal("\u00e9", (dict[new PdfName("U")] as PdfString).GetDecoded());
             Assert.Equal("True", dict[new PdfName("T")].ToString());
             Assert.Equal("False", dict[new PdfName("F")].ToString());
             Assert.IsType<PdfNull>(dict[new PdfName("Z")]);
@@ -45,6 +47,11 @@ namespace Pdf.Tests
             PdfIndirectObject obj = parser.ReadIndirectObject(true);
             Assert.Equal(7, obj.Number);
             Assert.IsType<PdfString>(obj.Direct);
+
+            // A stream's direct Length needs no reader.
+            PdfStream stream = new Parser(new MemoryStream(TestPdf.Bytes("<< /Length 3 >>\nstream\nabc\nendstream"))).ReadObject() as PdfStream;
+            Assert.Equal("abc", Encoding.ASCII.GetString(stream.Decode()));
+            Assert.True(new PdfNumber(3).IsPositiveInteger);
         }
 
         [Fact]
