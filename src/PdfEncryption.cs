@@ -9,15 +9,15 @@ namespace Pdf
         private bool isUnsupported = true;
         /// <summary>
         /// Any missing or unexpected Filter, V or Length stops the setup early and leaves the
-        /// encryption marked as unsupported. Only V1 with 40 bits and V2 with 128 bits are
-        /// accepted.
+        /// encryption marked as unsupported. Only the Standard handler with V1 and 40 bits or V2
+        /// and 128 bits is accepted.
         /// </summary>
         internal PdfEncryption(PdfDictionary other, PdfReader reader)
         {
             this.reader = reader;
             this.CopyFrom(other);
             this.filter = this.reader.GetPdfObject(this[PdfName.Filter]) as PdfName;
-            if (this.filter == null)
+            if (!PdfName.Standard.Equals(this.filter))
             {
                 return;
             }

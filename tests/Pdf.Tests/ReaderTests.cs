@@ -104,6 +104,7 @@ namespace Pdf.Tests
         [Theory]
         [InlineData(" /Filter /Standard /V 4 /Length 128")]
         [InlineData(" /V 2 /Length 128")]
+        [InlineData(" /Filter /Other /V 1 /Length 40")]
         public void Encryption_UnknownOrIncomplete_IsNotSupported(string entries)
         {
             PdfReader reader = new PdfReader(TestPdf.Bytes(TestPdf.Section("%PDF-1.4\n", 1, TestPdf.OnePage(""),
