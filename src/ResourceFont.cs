@@ -153,8 +153,8 @@ namespace Pdf
             {
                 string result = "";
                 // Identity-H uses two-byte codes, high byte first; for example, the bytes 0x00
-                // 0x41 give code 65. An odd number of bytes makes RawBytes[i + 1] go out of range.
-                for (int i = 0; i < str.RawBytes.Length; i += 2)
+                // 0x41 give code 65. A last odd byte is dropped.
+                for (int i = 0; i < str.RawBytes.Length - 1; i += 2)
                 {
                     string x = String.Format("{0:X2}{1:X2}", str.RawBytes[i], str.RawBytes[i + 1]);
                     int code = Int32.Parse(x, NumberStyles.AllowHexSpecifier);
@@ -178,11 +178,11 @@ namespace Pdf
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.resFontName.GetHashCode();
         }
         /// <summary>
         /// Two fonts are equal when they have the same resource name; their dictionary contents are
-        /// not compared. GetHashCode does not follow this rule.
+        /// not compared. GetHashCode follows this rule.
         /// </summary>
         public override bool Equals(object obj)
         {

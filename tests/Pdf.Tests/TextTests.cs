@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Xunit;
@@ -81,6 +82,9 @@ namespace Pdf.Tests
             Assert.Equal(17, content.Tokens.Count);
             // Default leaves Identity-H to the string's own bytes.
             Assert.Equal("\u00e9\u2022HA\0\u00c9 ", Text(page, DecodeOptions.Default));
+            // Fonts are equal by their resource name, so they hash alike too.
+            PdfName f1 = new PdfName("F1");
+            Assert.Single(new HashSet<ResourceFont> { page.ResourceFonts[f1], PageWith("", Helvetica).ResourceFonts[f1] });
         }
 
         [Fact]
