@@ -157,11 +157,11 @@ namespace Pdf
                         // The newest trailer is read first, then older ones through Prev, and each
                         // one's keys are merged into the single trailer.
                         PdfDictionary nextTrailer = this.parser.ReadDictionary();
-                        trailer.CopyFrom(nextTrailer, true, false); // we want to override
 
                         // the size should be added (and not being overrided).
                         if (nextTrailer.ContainsKey(PdfName.Size))
-                            nextTrailer.AddTo(PdfName.Size, nextTrailer[PdfName.Size]);
+                            trailer.AddTo(PdfName.Size, nextTrailer[PdfName.Size]);
+                        trailer.CopyFrom(nextTrailer, true, false); // we want to override
 
                         // delete prev if we don't need it
                         if (!isPrevExists && nextTrailer.ContainsKey(PdfName.Prev))
