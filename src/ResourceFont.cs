@@ -13,7 +13,7 @@ namespace Pdf
         private bool hasUnicodeCMap = false;
         private PdfObject encoding;
         private Dictionary<string, int> differences;
-        private Dictionary<int, string> differences1;
+        private Dictionary<int, string> differencesByCode;
         /// <summary>
         /// The Encoding entry is read only once. After that, the parsed encoding and differences
         /// are kept for later calls.
@@ -49,13 +49,13 @@ namespace Pdf
                 return;
             if (this.encoding.IsDictionary)
             {
-                PdfDictionary t = this.encoding as PdfDictionary;
-                if (t.ContainsKey(PdfName.Differences))
+                PdfDictionary encodingDictionary = this.encoding as PdfDictionary;
+                if (encodingDictionary.ContainsKey(PdfName.Differences))
                 {
-                    PdfArray arr = this.reader.GetPdfObject(t[PdfName.Differences]) as PdfArray;
+                    PdfArray arr = this.reader.GetPdfObject(encodingDictionary[PdfName.Differences]) as PdfArray;
                     int code = -1;
                     this.differences = new Dictionary<string, int>();
-                    this.differences1 = new Dictionary<int, string>();
+                    this.differencesByCode = new Dictionary<int, string>();
                     // A Differences array has the form [code name name ... code name ...]. Each
                     // number resets the code, and each name after it takes the next code; for
                     // example, [32 /a /b] maps 32 to a and 33 to b. A name that comes before any
@@ -69,7 +69,7 @@ namespace Pdf
                         else if (o.IsName)
                         {
                             this.differences[o.ToString().TrimStart('/')] = code;
-                            this.differences1[code] = o.ToString().TrimStart('/');
+                            this.differencesByCode[code] = o.ToString().TrimStart('/');
                             code++;
                         }
                     }
@@ -142,8 +142,8 @@ namespace Pdf
                 for (int i = 0; i < str.RawBytes.Length; i++)
                 {
                     // Bytes not named in Differences are decoded on their own, one byte at a time.
-                    if (this.differences1.ContainsKey(str.RawBytes[i]))
-                        result += (char)AdobeGlyphlist.NameToUnicode(this.differences1[str.RawBytes[i]]);
+                    if (this.differencesByCode.ContainsKey(str.RawBytes[i]))
+                        result += (char)AdobeGlyphlist.NameToUnicode(this.differencesByCode[str.RawBytes[i]]);
                     else
                         result += PdfString.UtfDecode(new List<int>() { str.RawBytes[i] });
                 }
