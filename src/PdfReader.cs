@@ -20,7 +20,7 @@ namespace Pdf
         private Parser parser;
 
         // internal stream
-        private System.IO.Stream stm;
+        private Stream stm;
 
         // the trailer
         private PdfTrailer trailer;
@@ -256,8 +256,8 @@ namespace Pdf
                         this.stm.Position += 1;
                 }
             }
-            catch (PdfReaderException pdfRexx)
-            { throw pdfRexx; }
+            catch (PdfReaderException)
+            { throw; }
             catch(Exception exx)
             { throw new PdfReaderException(string.Format("{0} cannot be found", key), exx); }
         }
@@ -304,10 +304,10 @@ namespace Pdf
 
 
             // read from the end
-            long eofOffset = this.FindKeyword(PdfKeywords.eof, true, SeekOrigin.End);
+            this.FindKeyword(PdfKeywords.eof, true, SeekOrigin.End);
             // Searched backward from where the %%EOF search stopped, so the last startxref before
             // the end of the file is the one used.
-            long startxrefOffset = this.FindKeyword(PdfKeywords.startxref, true, SeekOrigin.Current);
+            this.FindKeyword(PdfKeywords.startxref, true, SeekOrigin.Current);
             string startRefs = this.parser.ReadStringToWhiteSpace(true);
             // The number after startxref is the byte offset of the newest xref section.
             return long.Parse(startRefs);
@@ -327,7 +327,7 @@ namespace Pdf
 
             // The whole file is loaded into memory, so the reader can seek freely and the file is
             // not kept open.
-            MemoryStream stm = new MemoryStream(System.IO.File.ReadAllBytes(filePath));
+            MemoryStream stm = new MemoryStream(File.ReadAllBytes(filePath));
             this.Open(stm);
         }
 
@@ -417,8 +417,8 @@ namespace Pdf
             // The trailer's Root is the document catalog, and its Pages entry is the root of the
             // page tree.
             PdfDictionary rootNode = this.GetPdfObject(this.trailer[PdfName.Root]) as PdfDictionary;
-            PdfDictionary pagesCount = GetPdfObject(rootNode[PdfName.Pages]) as PdfDictionary;
-            this.ReadPages(pagesCount, this.pages);
+            PdfDictionary pagesNode = GetPdfObject(rootNode[PdfName.Pages]) as PdfDictionary;
+            this.ReadPages(pagesNode, this.pages);
             return this.pages.ToArray();
         }
         #endregion
