@@ -22,14 +22,7 @@ namespace Pdf
 
         private int HexToInt(string hex)
         {
-            try
-            {
-                return int.Parse(hex, NumberStyles.AllowHexSpecifier);
-            }
-            catch (Exception ex)
-            {
-                throw ex;
-            }
+            return int.Parse(hex, NumberStyles.AllowHexSpecifier);
         }
 
         // A value of two UTF-16 units, such as <00660069> for a ligature or a surrogate pair, gives
@@ -136,13 +129,11 @@ namespace Pdf
             bool bad = false;
             for (var i = 0; i < data.Length; i++)
             {
-                string charcode = string.Format("{0:X}", data[i]);
-                int intCharCode = HexToInt(charcode);
+                int intCharCode = data[i];
                 if (ToUnicode.ContainsKey(intCharCode))
                     s += CodeToString(intCharCode);
                 else
                 {
-                    s = s ?? "";
                     bad = true;
                     break;
                 }
@@ -176,7 +167,6 @@ namespace Pdf
                     s += CodeToString(intCharCode);
                 else
                 {
-                    s = s ?? "";
                     bad = true;
                     break;
                 }
