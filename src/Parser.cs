@@ -763,7 +763,7 @@ namespace Pdf
 
         private static int OctStrToDecimal(string s)
         {
-            if (s.Length == 1 && s[0] == 8212) return 0;
+            if (s.Length == 1 && s[0] == '\u2014') return 0;
             int ret = 0;
             int e = 0;
 
