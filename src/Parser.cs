@@ -476,22 +476,22 @@ namespace Pdf
 
                             bytes.Add(c2);
                         }
-                        else if ((char)nextByte == '(')
+                        else if (nextByte == '(')
                         {
                             bparent++;
-                            bytes.Add((byte)nextByte);
+                            bytes.Add(nextByte);
                         }
-                        else if ((char)nextByte == closeChar)
+                        else if (nextByte == closeChar)
                         {
                             bparent--;
                             if (bparent == 0)
                                 break;
                             else
-                                bytes.Add((byte)nextByte);
+                                bytes.Add(nextByte);
                         }
                         else
                         {
-                            bytes.Add((byte)nextByte);
+                            bytes.Add(nextByte);
                         }
                     }
 
@@ -543,7 +543,7 @@ namespace Pdf
             PdfNumber n1 = this.ReadNumber();
             if (!n1.IsPositiveInteger) return null;
 
-            if (this.CurrentByte() != (byte)' ')
+            if (this.CurrentByte() != ' ')
                 return null;
 
             ReadWhiteSpaces();
@@ -551,7 +551,7 @@ namespace Pdf
             PdfNumber n2 = this.ReadNumber();
             if (!n2.IsPositiveIntegerOrZero) return null;
 
-            if (this.CurrentByte() != (byte)' ')
+            if (this.CurrentByte() != ' ')
                 return null;
 
             ReadWhiteSpaces();
@@ -627,8 +627,7 @@ namespace Pdf
                     byte[] buffer = new byte[length];
                     if (Read(buffer, 0, length) != length) throw new PdfReaderException("Error reading stream");
 
-                    PdfStream stream = new PdfStream(dict, buffer);
-                    return stream;
+                    return new PdfStream(dict, buffer);
                 }
             }
             finally
@@ -712,8 +711,8 @@ namespace Pdf
 
             this.ReadWhiteSpaces();
 
-            if (Current(3) != "obj") throw new PdfReaderException("invalid indirect object");
-            this.Forward(3);
+            if (Current(PdfKeywords.obj.Length) != PdfKeywords.obj.ToString()) throw new PdfReaderException("invalid indirect object");
+            this.Forward(PdfKeywords.obj.Length);
             this.ReadWhiteSpaces();
 
             PdfObject direct = null;
